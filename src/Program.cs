@@ -8,7 +8,7 @@ namespace WaveDatei
         static void Main(string[] args)
         {
             // Datei laden
-            var rawdata = File.ReadAllBytes(@"..\..\..\test.wav");
+            var rawdata = File.ReadAllBytes(@"../../../test.wav");
             var data = new short[(rawdata.Length - 44) / 2]; //Annahme: 16 Bit, der WAV-Header ist immer 44 Byte lang
             var datafloat = new double[data.Length];
             // The high byte is shifted and the sum is cast to short, which wraps values above
@@ -53,7 +53,7 @@ namespace WaveDatei
             }
 
             //speichern
-            File.WriteAllBytes(@"..\..\..\test_out.wav", rawdata);
+            File.WriteAllBytes(@"../../../test_out.wav", rawdata);
         }
     }
 }
